@@ -1,0 +1,4 @@
+/// <summary>
+/// Returns a bool result and takes no arguments.
+/// </summary>
+internal delegate bool CommandDelegate();
