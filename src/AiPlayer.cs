@@ -74,9 +74,8 @@ public class AiPlayer : MonoBehaviour {
 		}
 	}
 	private LemmingSpawner get_random_spawner() {
-		// Random.value can return 1, which would index one past the end; an empty list also throws
-		// here.
-		return spawner[(int)(Random.value*spawner.Count)];
+		// An empty list throws here.
+		return spawner[Random.Range(0, spawner.Count)];
 	}
 	private LemmingController get_lemming_controller() {
 		return currentLemming;

@@ -195,8 +195,6 @@ public class LemmingController : MonoBehaviour
 	{
 		
 		
-		SetVisualArmor();
-		
 		if(!Network.isClient)
 		{
 
@@ -248,6 +246,8 @@ public class LemmingController : MonoBehaviour
 				return false;
 			}		
 		}
+		
+		SetVisualArmor();
 		return true;
 	}
 
@@ -615,7 +615,7 @@ public class LemmingController : MonoBehaviour
 	
 	private void ReachedBase()
 	{
-		GameState.Instance.DecPlayerPoints(1 - teamID, Config.baseReachedPoints *
+		GameState.Instance.DecPlayerPoints(3 - teamID, Config.baseReachedPoints *
 			(specialAbility.Equals(Ability.Cleric) ? Config.ClericMultiplier : 1));
 		Die();
 	}

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -39,4 +40,19 @@ static class Play
 		Config.isTutorial = false;
 		Application.LoadLevel(name);
 	}
+}
+
+static class Squires
+{
+	// Sends a squire from that team's first spawner, as the AI and the network do.
+	public static LemmingController Spawn(int team) =>
+		GameObject.Find(team == 1 ? "Red Spawner" : "Blue Spawner").GetComponent<LemmingSpawner>().__doSpawnLemming(team).GetComponent<LemmingController>();
+
+	// The screen point of the first squire that `objects` printed, as `click` takes it.
+	public static string Point(string output) =>
+		System.Text.RegularExpressions.Regex.Match(output, @"Squire\(Clone\) \([^)]*\) screen (\d+ \d+)").Groups[1].Value;
+
+	// The x of each squire that `objects` printed, in order.
+	public static float[] X(string output) =>
+		System.Text.RegularExpressions.Regex.Matches(output, @"Squire\(Clone\) \((-?[\d.]+),").Select(m => float.Parse(m.Groups[1].Value)).ToArray();
 }

@@ -42,14 +42,16 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		internal static HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+		// Each held key with the game time at which it is let go.
+		internal static Dictionary<KeyCode, float> held = new Dictionary<KeyCode, float>();
+		internal static HashSet<KeyCode> down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
 		internal static int button = -1;
 		internal static float scroll;
 
 		// Bottom left origin, as in Unity.
 		public static Vector3 mousePosition { get; internal set; }
 
-		public static bool GetKey(KeyCode key) => held.Contains(key);
+		public static bool GetKey(KeyCode key) => held.ContainsKey(key);
 		public static bool GetKeyDown(KeyCode key) => down.Contains(key);
 		public static bool GetKeyUp(KeyCode key) => up.Contains(key);
 		public static bool GetMouseButton(int button) => Input.button == button;
@@ -153,6 +155,11 @@ namespace UnityEngine
 		{
 			inFrame = true;
 			Time.frames++;
+			foreach (KeyCode key in Input.held.Keys.Where(k => Input.held[k] <= Time.time).ToList())
+			{
+				Input.held.Remove(key);
+				Input.up.Add(key);
+			}
 			foreach (MonoBehaviour m in Live<MonoBehaviour>().Where(m => !m.started).ToList())
 			{
 				m.started = true;
@@ -224,12 +231,8 @@ namespace UnityEngine
 				break;
 			case "key":
 				KeyCode key = Enum.Parse<KeyCode>(words[1]);
-				Input.held.Add(key);
+				Input.held[key] = Time.time + float.Parse(words[2]);
 				Input.down.Add(key);
-				Wait(float.Parse(words[2]));
-				Input.held.Remove(key);
-				Input.up.Add(key);
-				Frame();
 				break;
 			case "scroll":
 				Input.scroll = float.Parse(rest);
