@@ -99,9 +99,9 @@ public static class Program
 		gui.camera = controller.camera;
 		controller.borderMarkersBotLeft = Make("Border BotLeft", new Vector3(-40, 0, -30));
 		controller.borderMarkersTopRight = Make("Border TopRight", new Vector3(40, 0, 50));
-		controller.camSpawnRed = Make("Cam Spawn Red", new Vector3(-5, 20, 5 * lanes - 20));
+		controller.camSpawnRed = Make("Cam Spawn Red", new Vector3(-5, 20, -10));
 		controller.camSpawnRed.transform.rotation = Quaternion.LookRotation(new Vector3(0, -1.732f, 1));
-		controller.camSpawnBlue = Make("Cam Spawn Blue", new Vector3(5, 20, 5 * lanes + 10));
+		controller.camSpawnBlue = Make("Cam Spawn Blue", new Vector3(5, 20, 10 * lanes));
 		controller.camSpawnBlue.transform.rotation = Quaternion.LookRotation(new Vector3(0, -1.732f, -1));
 
 		GameObject follow = new GameObject("Follow Camera");

@@ -233,7 +233,7 @@ public class Gui : MonoBehaviour {
             GUI.DrawTexture(new Rect(5f, 5f, 70, 40), TextFrameBlueTexture);
             GUI.DrawTexture(new Rect(5f, 40, 30, 60), FlashTexture);
             GUI.DrawTexture(new Rect(88f, 8f, 30, 30), SquireTexture);
-            GUI.DrawTexture(new Rect(Screen.width - 80, 5f, 70, 40), TextFrameBlueTexture);
+            GUI.DrawTexture(new Rect(Screen.width - 80, 5f, 70, 40), TextFrameRedTexture);
         }
         
         if(!Network.isClient)

@@ -177,7 +177,7 @@ public class LemmingController : MonoBehaviour
 	{
 		if(Network.isClient || Network.isServer)
 		{
-			networkView.RPC("UpgradeWeaponRPC", RPCMode.Others);
+			networkView.RPC("UpgradeWeaponRPC", RPCMode.All);
 		}
 		else
 		{
@@ -255,7 +255,7 @@ public class LemmingController : MonoBehaviour
 	{
 		if(Network.isClient || Network.isServer)
 		{
-			networkView.RPC("UpgradeResistanceRPC", RPCMode.Others);
+			networkView.RPC("UpgradeResistanceRPC", RPCMode.All);
 		}
 		else
 		{
@@ -330,7 +330,7 @@ public class LemmingController : MonoBehaviour
 	{
 		if(Network.isClient || Network.isServer)
 		{
-			networkView.RPC("SetAbilityRPC", RPCMode.Others, abilityID);
+			networkView.RPC("SetAbilityRPC", RPCMode.All, abilityID);
 		}
 		else
 		{
@@ -577,7 +577,7 @@ public class LemmingController : MonoBehaviour
 		
 		if(Network.isServer || Network.isClient)
 		{
-			networkView.RPC("CanDie", RPCMode.Server);
+			networkView.RPC("CanDie", RPCMode.Others);
 		}
 		else 
 		{

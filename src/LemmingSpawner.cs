@@ -36,7 +36,7 @@ public class LemmingSpawner : MonoBehaviour
 	{
 		if(Network.isClient || Network.isServer)
 		{
-			networkView.RPC("SpawnLemmingNetwork", RPCMode.Others, Network.AllocateViewID(), teamID);
+			networkView.RPC("SpawnLemmingNetwork", RPCMode.All, Network.AllocateViewID(), teamID);
 		}
 		else
 		{

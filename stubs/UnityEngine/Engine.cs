@@ -228,6 +228,7 @@ namespace UnityEngine
 			case "type":
 				GUI.typed = rest;
 				Frame();
+				Frame();
 				break;
 			case "key":
 				KeyCode key = Enum.Parse<KeyCode>(words[1]);

@@ -62,13 +62,13 @@ namespace UnityEngine
 		// A clicked field takes the focus; the focused field returns the typed text, cut to its maximum length.
 		public static string TextField(Rect position, string text, int maxLength, GUIStyle style)
 		{
-			if (Draw("TextField", position, Text(text)))
-				focus = position;
 			if (focus.Equals(position) && typed != null)
 			{
 				text = typed.Length > maxLength ? typed.Substring(0, maxLength) : typed;
 				typed = null;
 			}
+			if (Draw("TextField", position, Text(text)))
+				focus = position;
 			return text;
 		}
 
