@@ -117,12 +117,6 @@ namespace UnityEngine
 			return copy;
 		}
 
-		internal static void Awake(GameObject o)
-		{
-			foreach (MonoBehaviour m in o.GetComponentsInChildren<MonoBehaviour>())
-				Send(m, "Awake");
-		}
-
 		// Calls a script's method, private or not; an exception is printed and the frame goes on.
 		internal static void Send(Component c, string message, params object[] args)
 		{
@@ -151,7 +145,7 @@ namespace UnityEngine
 				Send(m, message, args);
 		}
 
-		public static void Frame()
+		static void Frame()
 		{
 			inFrame = true;
 			Time.frames++;

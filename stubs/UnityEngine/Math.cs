@@ -113,8 +113,6 @@ namespace UnityEngine
 	public static class Random
 	{
 		static readonly System.Random random = new System.Random();
-		// 0 to 1, both ends included, as in Unity.
-		public static float value => (float)random.NextDouble();
 		public static int Range(int min, int max) => random.Next(min, max);
 	}
 }

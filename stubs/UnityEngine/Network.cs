@@ -10,9 +10,8 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public enum RPCMode { Server, Others, All }
+	public enum RPCMode { Others, All }
 	public enum NetworkStateSynchronization { Off, ReliableDeltaCompressed }
-	public enum NetworkConnectionError { NoError, CreateSocketOrThreadFailure, ConnectionFailed }
 	public struct NetworkPlayer { }
 	public struct NetworkMessageInfo { }
 
@@ -51,17 +50,16 @@ namespace UnityEngine
 
 		public void RPC(string name, RPCMode mode, params object[] args)
 		{
-			if (mode != RPCMode.Server || Network.isClient)
-				Network.Send('r', viewID, w =>
-				{
-					w.Write(name);
-					w.Write(args.Length);
-					foreach (object arg in args)
-						if (arg is int i) { w.Write('i'); w.Write(i); }
-						else if (arg is NetworkViewID v) { w.Write('v'); w.Write(v.id); }
-						else { w.Write('s'); w.Write((string)arg); }
-				});
-			if (mode == RPCMode.All || mode == RPCMode.Server && !Network.isClient)
+			Network.Send('r', viewID, w =>
+			{
+				w.Write(name);
+				w.Write(args.Length);
+				foreach (object arg in args)
+					if (arg is int i) { w.Write('i'); w.Write(i); }
+					else if (arg is NetworkViewID v) { w.Write('v'); w.Write(v.id); }
+					else { w.Write('s'); w.Write((string)arg); }
+			});
+			if (mode == RPCMode.All)
 				Engine.SendTo(gameObject, name, args);
 		}
 
@@ -83,28 +81,25 @@ namespace UnityEngine
 		internal static bool active => isServer || isClient || connecting != null;
 
 		// Listens on 127.0.0.1 at the port.
-		public static NetworkConnectionError InitializeServer(int connections, int listenPort, bool useNat)
+		public static void InitializeServer(int connections, int listenPort, bool useNat)
 		{
 			try
 			{
 				listener = new TcpListener(IPAddress.Loopback, listenPort);
 				listener.Start();
-				return NetworkConnectionError.NoError;
 			}
 			catch (SocketException e)
 			{
 				listener = null;
 				Debug.LogError(e.Message);
-				return NetworkConnectionError.CreateSocketOrThreadFailure;
 			}
 		}
 
 		// Connects in the background: OnConnectedToServer or OnFailedToConnect follows.
-		public static NetworkConnectionError Connect(string IP, int remotePort)
+		public static void Connect(string IP, int remotePort)
 		{
 			peer = new TcpClient();
 			connecting = peer.ConnectAsync(IP, remotePort);
-			return NetworkConnectionError.NoError;
 		}
 
 		public static void Disconnect()
@@ -206,7 +201,7 @@ namespace UnityEngine
 				{
 					peer = null;
 					Debug.LogError("Failed to connect: " + connecting.Exception.InnerException.Message);
-					Engine.SendAll("OnFailedToConnect", NetworkConnectionError.ConnectionFailed);
+					Engine.SendAll("OnFailedToConnect");
 				}
 				else
 				{

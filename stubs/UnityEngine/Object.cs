@@ -40,7 +40,7 @@ namespace UnityEngine
 			copy.name = original.name + "(Clone)";
 			copy.transform.position = position;
 			copy.transform.rotation = rotation;
-			Engine.Awake(copy);
+			copy.transform.BroadcastMessage("Awake", null, SendMessageOptions.DontRequireReceiver);
 			return copy;
 		}
 

@@ -5,12 +5,11 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	// A perspective camera; the screen is Screen.width x Screen.height with its origin at the bottom left.
+	// A perspective camera with a field of view of 60 degrees; the screen is Screen.width x Screen.height with its
+	// origin at the bottom left.
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60;
-
-		float tan => (float)Math.Tan(fieldOfView * Math.PI / 360);
+		float tan => (float)Math.Tan(Math.PI / 6);
 		float aspect => (float)Screen.width / Screen.height;
 
 		public Vector3 WorldToViewportPoint(Vector3 position)
