@@ -125,13 +125,14 @@ namespace UnityEngine
 
 		internal static void Send(char kind, NetworkViewID view, Action<BinaryWriter> body)
 		{
+			if (writer == null)
+				return;
 			try
 			{
-				writer?.Write(kind);
-				writer?.Write(view.id);
-				if (writer != null)
-					body(writer);
-				writer?.Flush();
+				writer.Write(kind);
+				writer.Write(view.id);
+				body(writer);
+				writer.Flush();
 			}
 			catch (IOException) { }
 		}

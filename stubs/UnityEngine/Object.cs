@@ -98,7 +98,7 @@ namespace UnityEngine
 		public NetworkView networkView => GetComponent<NetworkView>();
 		public Camera camera => GetComponent<Camera>();
 
-		public static GameObject Find(string name) => Engine.objects.FirstOrDefault(o => o.name == name && !o.destroyed);
+		public static GameObject Find(string name) => Engine.objects.FirstOrDefault(o => o.name == name);
 	}
 
 	public class Component : Object
