@@ -226,7 +226,8 @@ namespace UnityEngine
 				break;
 			case "key":
 				KeyCode key = Enum.Parse<KeyCode>(words[1]);
-				Input.held[key] = Time.time + float.Parse(words[2]);
+				// Let go half a frame early, so that float rounding of the game time never adds or drops a frame.
+				Input.held[key] = Time.time + float.Parse(words[2]) - Time.fixedDeltaTime / 2;
 				Input.down.Add(key);
 				break;
 			case "scroll":
