@@ -94,6 +94,7 @@ public class AiPlayer : MonoBehaviour {
 			LemmingSpawner spawner = get_random_spawner();
 			GameObject lemming = spawner.__doSpawnLemming(2);
 			currentLemming = lemming.GetComponent<LemmingController>();
+			credits -= Config.cost_Squire;
 			return true;
 		}
 		return false;
@@ -107,7 +108,11 @@ public class AiPlayer : MonoBehaviour {
 				// Returning true lets the cycle move on when no unit has been spawned yet.
 				return true;
 			}
-			return lemming.UpgradeWeapon();
+			if (lemming.UpgradeWeapon()) {
+				credits -= Config.cost_weapon_1;
+				return true;
+			}
+			return false;
 		}
 		return false;
 	}
@@ -115,7 +120,14 @@ public class AiPlayer : MonoBehaviour {
 		if (credits >= Config.cost_armor_1) {
 			Debug.Log("Upgrade resistance");
 			LemmingController lemming = get_lemming_controller () ;
-			return lemming.UpgradeResistance();
+			if (lemming == null) {
+				return true;
+			}
+			if (lemming.UpgradeResistance()) {
+				credits -= Config.cost_armor_1;
+				return true;
+			}
+			return false;
 		}
 		return false;
 	}
@@ -124,6 +136,7 @@ public class AiPlayer : MonoBehaviour {
 			Debug.Log("Upgrade to shy");
 			LemmingController lemming = get_lemming_controller () ;
 			lemming.specialAbility = LemmingController.Ability.Shy;
+			credits -= Config.cost_skill_deff;
 			return true;
 		}
 		return false;
@@ -133,6 +146,7 @@ public class AiPlayer : MonoBehaviour {
 			Debug.Log("Upgrade to brave");
 			LemmingController lemming = get_lemming_controller () ;
 			lemming.specialAbility = LemmingController.Ability.Brave;
+			credits -= Config.cost_skill_off;
 			return true;
 		}
 		return false;
@@ -142,6 +156,7 @@ public class AiPlayer : MonoBehaviour {
 			Debug.Log("Upgrade to cleric");
 			LemmingController lemming = get_lemming_controller() ;
 			lemming.specialAbility = LemmingController.Ability.Cleric;
+			credits -= Config.cost_skill_collect;
 			return true;
 		}
 		return false;

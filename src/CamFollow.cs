@@ -41,11 +41,11 @@ public class CamFollow : MonoBehaviour {
 			OnUpdateLemming();
 		}
     
-        // Holding Escape hides the follow camera; releasing brings it back.
-        if (Input.GetKeyDown(KeyCode.Escape)) {
+        // Holding Escape hides the follow camera; releasing brings it back while a squire is followed.
+        if (Input.GetKey(KeyCode.Escape)) {
             camera.enabled = false;
         }
-        if (Input.GetKeyUp(KeyCode.Escape)) {
+        if (!Input.GetKey(KeyCode.Escape) && state == FollowState.Following) {
             camera.enabled = true;
         }
 		

@@ -25,6 +25,7 @@ public class LemmingController : MonoBehaviour
 			
 			if(value <= 0)
 			{
+				hitPoints = 0;
 				Die();
 			}
 			else {
@@ -116,7 +117,8 @@ public class LemmingController : MonoBehaviour
 	 */
 	public bool UpgradeWeapon()
 	{
-		if(!Network.isClient)
+		int oldWeapon = currentWeapon;
+		if(teamID == 1)
 		{
 			switch(currentWeapon){
 			case 0:
@@ -167,7 +169,10 @@ public class LemmingController : MonoBehaviour
 			}
 		}
 		
-		
+		if(currentWeapon == oldWeapon)
+		{
+			return false;
+		}
 		SetVisualWeapon();
 		return true;
 	}
@@ -193,9 +198,9 @@ public class LemmingController : MonoBehaviour
 	 */
 	public bool UpgradeResistance()
 	{
+		int oldResistance = currentResistance;
 		
-		
-		if(!Network.isClient)
+		if(teamID == 1)
 		{
 
 			switch(currentResistance){
@@ -247,6 +252,10 @@ public class LemmingController : MonoBehaviour
 			}		
 		}
 		
+		if(currentResistance == oldResistance)
+		{
+			return false;
+		}
 		SetVisualArmor();
 		return true;
 	}
@@ -275,21 +284,21 @@ public class LemmingController : MonoBehaviour
 		{	
 			switch(specialAbility){
 			case Ability.Standard:
-				if(GameState.energyA >= Config.cost_armor_1){
+				if(GameState.energyA >= Config.cost_skill_deff){
 					DoSetAbilityRPC((int)ability);
-					GameState.energyA -= Config.cost_armor_1;
+					GameState.energyA -= Config.cost_skill_deff;
 				}
 				break;
 			case Ability.Shy:
-				if(GameState.energyA >= Config.cost_armor_2){
+				if(GameState.energyA >= Config.cost_skill_collect){
 					DoSetAbilityRPC((int)ability);
-					GameState.energyA -= Config.cost_armor_2;
+					GameState.energyA -= Config.cost_skill_collect;
 				}
 				break;
 			case Ability.Cleric:
-				if(GameState.energyA >= Config.cost_armor_3){
+				if(GameState.energyA >= Config.cost_skill_off){
 					DoSetAbilityRPC((int)ability);
-					GameState.energyA -= Config.cost_armor_3;
+					GameState.energyA -= Config.cost_skill_off;
 				}
 				break;
 			default:
@@ -322,6 +331,10 @@ public class LemmingController : MonoBehaviour
 			}				
 		}
 		
+		if(specialAbility != ability)
+		{
+			return false;
+		}
 		SetVisualToAbility((int)ability);
 		return true;
 	}
@@ -702,7 +715,7 @@ public class LemmingController : MonoBehaviour
 				}
 			}
 			// battle
-			else {
+			else if(teamID != enemy.teamID) {
 				BattleWith(enemy);
 			}
 		}

@@ -87,10 +87,9 @@ public class Menu : MonoBehaviour {
 			
 			GUI.Label(new Rect((Screen.width - elementWidth) / 2, startY + 1 * (elementHeight + elementSpacing), (elementWidth - elementSpacing) / 2, elementHeight), 
 				"Port", defaultStyle);
-			// int.Parse throws on empty or non-numeric text, so clearing the field raises an
-			// exception every frame until a digit is typed; the field caps input at five
+			// Empty or non-numeric text leaves the port as it was; the field caps input at five
 			// characters.
-			port = int.Parse(GUI.TextField(new Rect((Screen.width + elementSpacing) / 2, startY + 1 * (elementHeight + elementSpacing), (elementWidth - elementSpacing) / 2, elementHeight), port.ToString(), 5, buttonStyle));
+			port = int.TryParse(GUI.TextField(new Rect((Screen.width + elementSpacing) / 2, startY + 1 * (elementHeight + elementSpacing), (elementWidth - elementSpacing) / 2, elementHeight), port.ToString(), 5, buttonStyle), out int hostPort) ? hostPort : port;
 			
 			if (GUI.Button(new Rect((Screen.width - elementWidth) / 2, startY + 2 * (elementHeight + elementSpacing), elementWidth, elementHeight), "Host", buttonStyle)) {
 				// Hosting only picks the mode; the server starts once a level is chosen in
@@ -115,8 +114,8 @@ public class Menu : MonoBehaviour {
 			
 			GUI.Label(new Rect((Screen.width - elementWidth) / 2, startY+2 * (elementHeight + elementSpacing), (elementWidth - elementSpacing)/2, elementHeight), 
 				"Port", defaultStyle);
-			// Same parse rule as the host port field: non-numeric input throws.
-			port = int.Parse(GUI.TextField(new Rect((Screen.width + elementSpacing) / 2, startY + 2 * (elementHeight + elementSpacing), (elementWidth - elementSpacing) / 2, elementHeight), port.ToString(),5, buttonStyle));
+			// Same parse rule as the host port field: non-numeric input leaves the port.
+			port = int.TryParse(GUI.TextField(new Rect((Screen.width + elementSpacing) / 2, startY + 2 * (elementHeight + elementSpacing), (elementWidth - elementSpacing) / 2, elementHeight), port.ToString(),5, buttonStyle), out int joinPort) ? joinPort : port;
 			
 			if (GUI.Button(new Rect((Screen.width - elementWidth) / 2, startY + 3 * (elementHeight + elementSpacing), elementWidth, elementHeight), "Join", buttonStyle)) {
 				Config.isSingleplayerModeActive = false;

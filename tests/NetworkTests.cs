@@ -157,7 +157,7 @@ public class NetworkTests
 	public void NonNumericPortLeavesThePort()
 	{
 		string output = Play.FromMenu("click Multiplayer (Host)", "click 55763", "type 12x", "screen");
-		Assert.Contains("FormatException", output);
+		Assert.DoesNotContain("FormatException", output);
 		Assert.Contains("TextField 517 339 145 40 \"55763\"", output);
 	}
 }

@@ -33,7 +33,9 @@ public class SquireTests
 	public void DamageFollowsWeaponSkillsAndArmor()
 	{
 		Play.Level("Level1");
-		Assert.Equal(4, Hit(Squire(1, 0, 0), Squire(2, 2, 0, Ability.Brave)));
+		LemmingController stunned = Squire(1, 0, 0);
+		Assert.Equal(4, Hit(stunned, Squire(2, 2, 0, Ability.Brave)));
+		Assert.Equal(0, Hit(stunned, Squire(1, 1, 0)));
 		Assert.Equal(2, Hit(Squire(1, 0, 0, Ability.Shy), Squire(2, 3, 0, Ability.Brave)));
 		LemmingController armored = Squire(1, 0, 2);
 		Assert.Equal(1, Hit(armored, Squire(2, 3, 0)));
@@ -94,9 +96,11 @@ public class SquireTests
 		Assert.Equal(3, squire.currentWeapon);
 		Assert.Equal(3, squire.currentResistance);
 		Assert.Equal(14, GameState.energyA);
-		squire.SetAbility(Ability.Shy);
-		squire.SetAbility(Ability.Brave);
+		Assert.True(squire.SetAbility(Ability.Shy));
+		Assert.False(squire.SetAbility(Ability.Brave));
 		Assert.Equal(Ability.Shy, squire.specialAbility);
+		Play.Run("wait 2");
+		Assert.Equal(0.5f, squire.transform.localScale.x);
 	}
 
 	[Fact]
@@ -110,5 +114,23 @@ public class SquireTests
 		Assert.DoesNotContain("Create Squire", Play.Run("wait 4"));
 		GameState.squiresB = 0;
 		Assert.Contains("Create Squire", Play.Run("wait 2"));
+	}
+
+	[Fact]
+	public void AiPaysForSpawnsFromItsCreditsAndLeavesPlayerEnergy()
+	{
+		// The menu's first 2 s let the AI act as soon as the level starts, then every 2 s.
+		string output = Play.FromMenu("wait 2.1", "click Singleplayer", "click Level 1", "wait 21");
+		Assert.Single(System.Text.RegularExpressions.Regex.Matches(output, "Create Squire"));
+		Assert.Equal(10 * Config.energyPerTick, GameState.energyA);
+	}
+
+	[Fact]
+	public void AiMovesOnFromItsGoneSquireWithoutPaying()
+	{
+		Play.FromMenu("wait 2.1", "click Singleplayer", "click Level 1", "wait 5");
+		Object.Destroy(GameObject.Find("Squire(Clone)"));
+		Assert.Contains("Upgrade resistance", Play.Run("wait 14"));
+		Assert.Equal(9 * Config.energyPerTick, GameState.energyB);
 	}
 }
