@@ -157,7 +157,7 @@ public class Gui : MonoBehaviour {
             if (go.tag == "Lemming") {
                 // Assumes every object tagged "Lemming" has a LemmingController on its root;
                 // otherwise lc is null and reading teamID throws.
-                LemmingController lc = (LemmingController)go.GetComponent<LemmingController>();
+                LemmingController lc = go.GetComponent<LemmingController>();
                 
                 // The host (not a client) owns team 1 and a client owns team 2. With no connection
                 // neither flag is set, so units of both teams count as friendly.
@@ -305,7 +305,7 @@ public class Gui : MonoBehaviour {
         }
         
         Vector3 screen = camera.WorldToScreenPoint(activeLemming.transform.position);
-        LemmingController lc = (LemmingController)activeLemming.GetComponent<LemmingController>();
+        LemmingController lc = activeLemming.GetComponent<LemmingController>();
         // Rows are 30 px high and stacked 32 px apart: weapon, then resistance, then skill.
         // Indexing by level needs Weapon and Resistance to hold at least 4 textures, for levels 0
         // to 3.
@@ -389,21 +389,21 @@ public class Gui : MonoBehaviour {
         }
         
         Vector3 screen = camera.WorldToScreenPoint(activeLemming.transform.position);
-        LemmingController lc = (LemmingController)activeLemming.GetComponent<LemmingController>();
+        LemmingController lc = activeLemming.GetComponent<LemmingController>();
         Rect pos = new Rect(screen.x - Resistance[lc.currentResistance].width, Screen.height - screen.y, 90, 30);
         
         GUI.DrawTexture(new Rect(pos.x, pos.y, pos.width, pos.height), BoxTexture);
         
         // Knowledge is revealed in stages: above 0 shows weapon, above 1 shows resistance, above 2
         // shows the skill. Index 4 is the unknown texture, so both arrays need 5 entries.
-        Texture2D weaponTexture = (lc.enemyKnowledge > 0) ? EnemyWeapon[(int)lc.currentWeapon] : EnemyWeapon[4];
+        Texture2D weaponTexture = (lc.enemyKnowledge > 0) ? EnemyWeapon[lc.currentWeapon] : EnemyWeapon[4];
         string weaponString = (lc.enemyKnowledge > 0) ? "" + lc.currentWeapon : "?";
         GUI.Label(new Rect(pos.x + 2, pos.y + 2, 26, 26), weaponTexture);
         GUI.Label(new Rect(pos.x + 30, pos.y + 2, pos.width - 30, pos.height), weaponString);
         
         GUI.DrawTexture(new Rect(pos.x, pos.y + 32, pos.width, pos.height), BoxTexture);
         
-        Texture2D resistanceTexture = (lc.enemyKnowledge > 1) ? EnemyResistance[(int)lc.currentResistance] : EnemyResistance[4];
+        Texture2D resistanceTexture = (lc.enemyKnowledge > 1) ? EnemyResistance[lc.currentResistance] : EnemyResistance[4];
         string resistanceString = (lc.enemyKnowledge > 1) ? "" + lc.currentResistance : "?";
         GUI.Label(new Rect(pos.x + 2, pos.y + 2 + 32, 26, 26), resistanceTexture);
         GUI.Label(new Rect(pos.x + 30, pos.y + 32, pos.width - 30, pos.height), resistanceString);
@@ -415,20 +415,20 @@ public class Gui : MonoBehaviour {
         if (lc.enemyKnowledge > 2) {
             // Display ability of type
             if (lc.specialAbility.Equals(LemmingController.Ability.Shy)) {
-                GUI.Label(new Rect(pos.x + 2, pos.y + 64, 26, 26), EnemySkill[(int)1]);
+                GUI.Label(new Rect(pos.x + 2, pos.y + 64, 26, 26), EnemySkill[1]);
             }
             if (lc.specialAbility.Equals(LemmingController.Ability.Cleric)) {
-                GUI.Label(new Rect(pos.x + 30, pos.y + 64, 26, 26), EnemySkill[(int)1]);
+                GUI.Label(new Rect(pos.x + 30, pos.y + 64, 26, 26), EnemySkill[1]);
             }
             if (lc.specialAbility.Equals(LemmingController.Ability.Brave)) {
-                GUI.Label(new Rect(pos.x + 60, pos.y + 64, 26, 26), EnemySkill[(int)1]);
+                GUI.Label(new Rect(pos.x + 60, pos.y + 64, 26, 26), EnemySkill[1]);
             }
         }
         else {
             // With too little knowledge, every slot shows EnemySkill[0].
-            GUI.Label(new Rect(pos.x + 2, pos.y + 64, 26, 26), EnemySkill[(int)0]);
-            GUI.Label(new Rect(pos.x + 30, pos.y + 64, 26, 26), EnemySkill[(int)0]);
-            GUI.Label(new Rect(pos.x + 60, pos.y + 64, 26, 26), EnemySkill[(int)0]);
+            GUI.Label(new Rect(pos.x + 2, pos.y + 64, 26, 26), EnemySkill[0]);
+            GUI.Label(new Rect(pos.x + 30, pos.y + 64, 26, 26), EnemySkill[0]);
+            GUI.Label(new Rect(pos.x + 60, pos.y + 64, 26, 26), EnemySkill[0]);
         }
     }
     
