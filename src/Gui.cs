@@ -139,8 +139,7 @@ public class Gui : MonoBehaviour {
     
     public void ClearActiveLemming() {
         Debug.Log("Clear");
-        // 0 is Overlay.None.
-        currentOverlay = 0;
+        currentOverlay = (int)Overlay.None;
         activeLemming = null;
     }
     
@@ -339,15 +338,15 @@ public class Gui : MonoBehaviour {
         
         // Buttons varying depending of type
         if (lc.specialAbility.Equals(LemmingController.Ability.Standard)) {
-            if (GUI.Button(new Rect(pos.x + 2, pos.y + 66, 26, 26), ( (lc.specialAbility.Equals(LemmingController.Ability.Standard)) ? Skill[(int)1] : Skill[(int)lc.specialAbility]), myIconButtonStyle)) {
+            if (GUI.Button(new Rect(pos.x + 2, pos.y + 66, 26, 26), ( (lc.specialAbility.Equals(LemmingController.Ability.Standard)) ? Skill[(int)LemmingController.Ability.Shy] : Skill[(int)lc.specialAbility]), myIconButtonStyle)) {
                 lc.SetAbility(LemmingController.Ability.Shy);
             }
             
-            if (GUI.Button(new Rect(pos.x + pos.width/3 + 2, pos.y + 66, 26, 26), ( (lc.specialAbility.Equals(LemmingController.Ability.Standard)) ? Skill[(int)2] : Skill[(int)lc.specialAbility]), myIconButtonStyle)) {
+            if (GUI.Button(new Rect(pos.x + pos.width/3 + 2, pos.y + 66, 26, 26), ( (lc.specialAbility.Equals(LemmingController.Ability.Standard)) ? Skill[(int)LemmingController.Ability.Cleric] : Skill[(int)lc.specialAbility]), myIconButtonStyle)) {
                 lc.SetAbility(LemmingController.Ability.Cleric);
             }
             
-            if (GUI.Button(new Rect(pos.x + 2 + 2*(pos.width/3), pos.y + 66, 26, 26), ( (lc.specialAbility.Equals(LemmingController.Ability.Standard)) ? Skill[(int)3] : Skill[(int)lc.specialAbility]), myIconButtonStyle)) {
+            if (GUI.Button(new Rect(pos.x + 2 + 2*(pos.width/3), pos.y + 66, 26, 26), ( (lc.specialAbility.Equals(LemmingController.Ability.Standard)) ? Skill[(int)LemmingController.Ability.Brave] : Skill[(int)lc.specialAbility]), myIconButtonStyle)) {
                 lc.SetAbility(LemmingController.Ability.Brave);
             }
         }
@@ -363,21 +362,21 @@ public class Gui : MonoBehaviour {
         // when clicked.
         if (!lc.specialAbility.Equals(LemmingController.Ability.Standard)) {
             if (lc.specialAbility == LemmingController.Ability.Shy) {
-                GUI.Button(new Rect(pos.x + 2, pos.y + 66, 26, 26), Skill[(int)1], myIconButtonStyle);
+                GUI.Button(new Rect(pos.x + 2, pos.y + 66, 26, 26), Skill[(int)LemmingController.Ability.Shy], myIconButtonStyle);
             }
                 
             if (lc.specialAbility == LemmingController.Ability.Cleric) {
-                GUI.Button(new Rect(pos.x + pos.width/3 + 2, pos.y + 66, 26, 26), Skill[(int)2], myIconButtonStyle);    
+                GUI.Button(new Rect(pos.x + pos.width/3 + 2, pos.y + 66, 26, 26), Skill[(int)LemmingController.Ability.Cleric], myIconButtonStyle);    
             }
                 
             if (lc.specialAbility == LemmingController.Ability.Brave) {
-                GUI.Button(new Rect(pos.x + 2 + 2*(pos.width/3), pos.y + 66, 26, 26), Skill[(int)3], myIconButtonStyle);
+                GUI.Button(new Rect(pos.x + 2 + 2*(pos.width/3), pos.y + 66, 26, 26), Skill[(int)LemmingController.Ability.Brave], myIconButtonStyle);
             }
         }
         else {
-            GUI.Button(new Rect(pos.x + 2, pos.y + 66, 26, 26), Skill[(int)1], myIconButtonStyle);
-            GUI.Button(new Rect(pos.x + pos.width/3 + 2, pos.y + 66, 26, 26), Skill[(int)2], myIconButtonStyle);    
-            GUI.Button(new Rect(pos.x + 2 + 2*(pos.width/3), pos.y + 66, 26, 26), Skill[(int)3], myIconButtonStyle);    
+            GUI.Button(new Rect(pos.x + 2, pos.y + 66, 26, 26), Skill[(int)LemmingController.Ability.Shy], myIconButtonStyle);
+            GUI.Button(new Rect(pos.x + pos.width/3 + 2, pos.y + 66, 26, 26), Skill[(int)LemmingController.Ability.Cleric], myIconButtonStyle);    
+            GUI.Button(new Rect(pos.x + 2 + 2*(pos.width/3), pos.y + 66, 26, 26), Skill[(int)LemmingController.Ability.Brave], myIconButtonStyle);    
         }
     }
     

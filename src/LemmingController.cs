@@ -374,13 +374,13 @@ public class LemmingController : MonoBehaviour
 	{
 		switch(abilityID)
 		{
-		case 1:// Ability.Shy
+		case (int)Ability.Shy:
 			visualController.Shrink();
 			break;
-		case 2:// Ability.Cleric
+		case (int)Ability.Cleric:
 			visualController.SetParticles(true);
 			break;
-		case 3: // Ability.Brave
+		case (int)Ability.Brave:
 			visualController.Enlarge();
 			break;
 		}
@@ -429,13 +429,13 @@ public class LemmingController : MonoBehaviour
 	{
 		switch(ability)
 		{
-		case 1:// Ability.Shy
+		case (int)Ability.Shy:
 			visualController.Shrink();
 			break;
-		case 2:// Ability.Cleric
+		case (int)Ability.Cleric:
 			visualController.SetParticles(true);
 			break;
-		case 3: // Ability.Brave
+		case (int)Ability.Brave:
 			visualController.Enlarge();
 			break;
 		}
