@@ -9,13 +9,13 @@ public class AiPlayer : MonoBehaviour {
 	private float last_update=0;
 	private int state;
 	private int credits;
-	private CommandDelegate[] ai_commans;
+	private CommandDelegate[] ai_commands;
 	private LemmingController currentLemming;
 	private List<LemmingSpawner> spawner;
 	
 	void Start () {
 		//setup the commands
-		ai_commans = new CommandDelegate[] {
+		ai_commands = new CommandDelegate[] {
 			this.spawn_player,
 			this.upgrade_weapon,
 			this.upgrade_weapon,
@@ -54,11 +54,11 @@ public class AiPlayer : MonoBehaviour {
 	void perform_action() {
 		// A command returning false keeps state unchanged, so the same step retries each tick
 		// until it succeeds.
-		CommandDelegate f = ai_commans[state];
+		CommandDelegate f = ai_commands[state];
 		//execute
 		if (f()) {
 			Debug.Log("Action performed...");
-			state = (state+1) % ai_commans.Length;
+			state = (state+1) % ai_commands.Length;
 		}
 	}
 	
